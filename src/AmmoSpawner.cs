@@ -49,6 +49,7 @@ public class AmmoSpawner : MonoBehaviour
             // a prior flight.
             output.gameObject.layer = LayerMask.NameToLayer("Ammo");
             output.gameObject.tag = "Ammo";
+            output.GetComponent<Ammo>().badAsteroid = null;
             // Removed from the pool only after it has been reset.
             objects.Remove(output);
         }

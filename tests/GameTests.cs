@@ -157,4 +157,21 @@ public class GameTests
         Game.Run(0.02f);
         Assert.Equal(Camera.main.transform.eulerAngles, All<Billboard>()[0].transform.eulerAngles);
     }
+
+    [Fact]
+    public void ReusedAmmoBelongsToTheAsteroidThatHitsItNow()
+    {
+        var first = Steer();
+        var p = Projectile(m => m.badAsteroid == first && m.gameObject.activeSelf);
+        Until(() => !first.timeGauge.enabled);
+        var second = Steer();
+        Until(() => !second.turnAnnouncementText.enabled);
+        int firstScore = first.score;
+        // Just reused, it is put in the second asteroid's way.
+        Until(() => p.gameObject.activeSelf && p.tag == "Ammo" && p.transform.position.y < -4.3f);
+        p.transform.position = second.transform.position - new Vector3(0, 1, 0);
+        Game.Run(3f);
+        Assert.Equal(firstScore, first.score);
+        Assert.True(second.score > 0);
+    }
 }
