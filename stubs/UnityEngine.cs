@@ -48,7 +48,7 @@ namespace UnityEngine
         internal static void Step(IEnumerator e)
         {
             if (!e.MoveNext()) routines.Remove(e);
-            else routines[e] = e.Current is WaitForSeconds w ? time + w.seconds : 0;
+            else routines[e] = time + (e.Current is WaitForSeconds w ? w.seconds : 0.001);
         }
 
         static List<Component> Live() => objects.Where(o => o.activeSelf).SelectMany(o => o.components).ToList();
