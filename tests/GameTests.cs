@@ -119,10 +119,10 @@ public class GameTests
     public void ProjectilesShrinkAwayAndStrayAmmoLeavesTheView()
     {
         Steer();
-        var p = Projectile(m => !m.gameObject.activeSelf);
+        // Two may vanish in one frame; the effect plays where the last one was.
+        var p = Projectile(m => !m.gameObject.activeSelf && m.transform.position.Equals(DestroyEffect.instance.transform.position));
         Assert.True(p.transform.localScale.x <= 0 && p.transform.position.y < 4);
         Assert.Contains(p.transform, AmmoSpawner.objects);
-        Assert.Equal(p.transform.position, DestroyEffect.instance.transform.position);
         Assert.Contains("DestroyEffect plays at", output.ToString());
 
         Until(() => AmmoSpawner.objects.Any(t => t.tag == "Ammo"));
