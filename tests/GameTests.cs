@@ -101,7 +101,8 @@ public class GameTests
         Until(() => pooled.gameObject.activeSelf);
         Assert.True(pooled.gameObject.activeSelf && pooled.position.y < -4 && pooled.tag == "Ammo" && pooled.gameObject.layer == LayerMask.NameToLayer("Ammo"));
         Assert.Contains(spawners, s => s.transform.position.x == pooled.position.x);
-        Assert.DoesNotContain(pooled, AmmoSpawner.objects);
+        // xunit's own Contains would compare transforms by their children.
+        Assert.False(AmmoSpawner.objects.Contains(pooled));
         Assert.Equal(spawners[0].prefab[0].transform.localScale, pooled.localScale);
     }
 
@@ -122,7 +123,7 @@ public class GameTests
         // Two may vanish in one frame; the effect plays where the last one was.
         var p = Projectile(m => !m.gameObject.activeSelf && m.transform.position.Equals(DestroyEffect.instance.transform.position));
         Assert.True(p.transform.localScale.x <= 0 && p.transform.position.y < 4);
-        Assert.Contains(p.transform, AmmoSpawner.objects);
+        Assert.True(AmmoSpawner.objects.Contains(p.transform));
         Assert.Contains("DestroyEffect plays at", output.ToString());
 
         Until(() => AmmoSpawner.objects.Any(t => t.tag == "Ammo"));
