@@ -32,10 +32,11 @@ namespace UnityEngine
             Send("Update");
             foreach (var r in routines.ToList())
                 if (time + 1e-4 >= r.Value) Step(r.Key);
+            var cam = Camera.main;
             foreach (var o in objects.ToList())
                 if (o.activeSelf && o.GetComponent<SpriteRenderer>())
                 {
-                    bool seen = Camera.main.Sees(o.transform.position, o.transform.localScale.x / 2);
+                    bool seen = cam.Sees(o.transform.position, o.transform.localScale.x / 2);
                     if (o.seen && !seen) Send("OnBecameInvisible", o);
                     o.seen = seen;
                 }
