@@ -34,7 +34,7 @@ public class Ammo : MonoBehaviour
 
     private void OnBecameInvisible()
     {
-        ReturnToPool();
+        if (gameObject.activeSelf) ReturnToPool();
     }
 
     private void ReturnToPool()

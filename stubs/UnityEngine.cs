@@ -34,10 +34,10 @@ namespace UnityEngine
                 if (time + 1e-4 >= r.Value) Step(r.Key);
             var cam = Camera.main;
             foreach (var o in objects.ToList())
-                if (o.activeSelf && o.GetComponent<SpriteRenderer>())
+                if (o.GetComponent<SpriteRenderer>())
                 {
-                    bool seen = cam.Sees(o.transform.position, o.transform.localScale.x / 2);
-                    if (o.seen && !seen) Send("OnBecameInvisible", o);
+                    bool seen = o.activeSelf && cam.Sees(o.transform.position, o.transform.localScale.x / 2);
+                    if (o.seen && !seen) o.components.ForEach(c => Call(c, "OnBecameInvisible"));
                     o.seen = seen;
                 }
             time += dt;

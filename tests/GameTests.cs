@@ -123,7 +123,7 @@ public class GameTests
         // Two may vanish in one frame; the effect plays where the last one was.
         var p = Projectile(m => !m.gameObject.activeSelf && m.transform.position.Equals(DestroyEffect.instance.transform.position));
         Assert.True(p.transform.localScale.x <= 0 && p.transform.position.y < 4);
-        Assert.True(AmmoSpawner.objects.Contains(p.transform));
+        Assert.Equal(1, AmmoSpawner.objects.Count(t => t == p.transform));
         Assert.Contains("DestroyEffect plays at", output.ToString());
 
         Until(() => AmmoSpawner.objects.Any(t => t.tag == "Ammo"));
