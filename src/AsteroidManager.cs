@@ -57,10 +57,10 @@ public class AsteroidManager : MonoBehaviour
         BadAsteroid highAsteroid = null;
 
         // On a tie, the last asteroid in the array with the top score is announced.
-        foreach(BadAsteroid _ in badAsteroids)
+        foreach(BadAsteroid asteroid in badAsteroids)
         {
-            if (_.score == highScore)
-                highAsteroid = _;
+            if (asteroid.score == highScore)
+                highAsteroid = asteroid;
         }
 
         announcementText.enabled = true;

@@ -9,9 +9,9 @@ public class SpaceCraftManager : MonoBehaviour
     private List<Animator> animators = new List<Animator>();
     private void Awake()
     {
-        foreach(Transform _ in transform)
+        foreach(Transform child in transform)
         {
-                animators.Add(_.GetComponent<Animator>());
+                animators.Add(child.GetComponent<Animator>());
         }
 
         StartCoroutine(RepeatLaunch());
